@@ -8,8 +8,9 @@ namespace WxExtLibrary
     /// </summary>
     public class WsClient
     {
-        private WebSocket socket;
-
+        /// <summary>
+        /// 立即返回，在后台连接
+        /// </summary>
         public WsClient()
         {
             var home = AppConfig.config.home;
@@ -20,7 +21,7 @@ namespace WxExtLibrary
             }
             try
             {
-                socket = new WebSocket(home + "?pcid=" + ComputerHelper.Instance.Pcid + "&key=" + AppConfig.config.key);
+                var socket = new WebSocket(home + "?pcid=" + ComputerHelper.Instance.Pcid + "&key=" + AppConfig.config.key);
                 socket.OnOpen += (s, e) => socket.Send(AppConfig.config.ToXml());
                 socket.OnMessage += (s, e) => LogUtility.Log("云端服务器：" + e.Data);
                 socket.OnError += (s, e) => LogUtility.Log("云端服务器连接出错：" + e.Message);
