@@ -38,6 +38,9 @@ namespace WxExtLibrary
             }
         }
 
+        /// <summary>
+        /// 安全码错误的连接以 1008 关闭
+        /// </summary>
         protected override void OnOpen()
         {
             if (Context.QueryString["key"] != AppConfig.config.key)
@@ -47,6 +50,10 @@ namespace WxExtLibrary
             }
         }
 
+        /// <summary>
+        /// 文本消息转发给其他所有连接
+        /// </summary>
+        /// <param name="e"></param>
         protected override void OnMessage(MessageEventArgs e)
         {
             if (e.IsText)
