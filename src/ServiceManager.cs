@@ -62,14 +62,16 @@ namespace WxExtLib
             {
                 return false;
             }
-            ServiceController psc = new ServiceController(serviceName);
-            if (psc == null)
+            using (ServiceController psc = new ServiceController(serviceName))
             {
-                return false;
+                if (psc == null)
+                {
+                    return false;
+                }
+                // StartPending also counts as running, so a service that is still starting reports
+                // true.
+                return psc.Status == ServiceControllerStatus.Running || psc.Status == ServiceControllerStatus.StartPending;
             }
-            // StartPending also counts as running, so a service that is still starting reports
-            // true.
-            return psc.Status == ServiceControllerStatus.Running || psc.Status == ServiceControllerStatus.StartPending;
         }
         /// <summary>
         /// 服务当前状态
@@ -118,14 +120,15 @@ namespace WxExtLib
             {
                 if (!ServiceIsExisted(serviceName))
                 {
-                    AssemblyInstaller Installer = new AssemblyInstaller();
-                    IDictionary savedState = new Hashtable();
-                    Installer.Path = serviceFilePath;
-                    Installer.UseNewContext = true;
-                    Installer.Install(savedState);
-                    // Commit must get the same savedState dictionary that Install filled in.
-                    Installer.Commit(savedState);
-                    Installer.Dispose();
+                    using (AssemblyInstaller Installer = new AssemblyInstaller())
+                    {
+                        IDictionary savedState = new Hashtable();
+                        Installer.Path = serviceFilePath;
+                        Installer.UseNewContext = true;
+                        Installer.Install(savedState);
+                        // Commit must get the same savedState dictionary that Install filled in.
+                        Installer.Commit(savedState);
+                    }
                     FileLogClear();
                 }
             }
@@ -218,10 +221,15 @@ namespace WxExtLib
             {
                 // Opening the service key writable needs administrator rights; any failure along
                 // this chain is rethrown below with its message.
-                Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SYSTEM").OpenSubKey("CurrentControlSet").OpenSubKey("Services").OpenSubKey(serviceName, true);
-                // startType is written to the Start value as given, with no range check.
-                key.SetValue("Start", startType);
-                key.SetValue("Type", 272);
+                using (Microsoft.Win32.RegistryKey system = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SYSTEM"))
+                using (Microsoft.Win32.RegistryKey controlSet = system.OpenSubKey("CurrentControlSet"))
+                using (Microsoft.Win32.RegistryKey services = controlSet.OpenSubKey("Services"))
+                using (Microsoft.Win32.RegistryKey key = services.OpenSubKey(serviceName, true))
+                {
+                    // startType is written to the Start value as given, with no range check.
+                    key.SetValue("Start", startType);
+                    key.SetValue("Type", 272);
+                }
             }
             catch (Exception ex)
             {

@@ -49,9 +49,10 @@ namespace WxExtLib.Tests
         public void ChangeServiceStartType()
         {
             var path = @"SYSTEM\CurrentControlSet\Services\WxExtLibTest";
-            using (var key = Registry.LocalMachine.CreateSubKey(path))
+            Registry.LocalMachine.CreateSubKey(path).Close();
+            Assert.True(ServiceManager.ChangeServiceStartType(2, "WxExtLibTest"));
+            using (var key = Registry.LocalMachine.OpenSubKey(path))
             {
-                Assert.True(ServiceManager.ChangeServiceStartType(2, "WxExtLibTest"));
                 Assert.Equal(2, key.GetValue("Start"));
                 Assert.Equal(272, key.GetValue("Type"));
             }
