@@ -1,5 +1,4 @@
 using WxExtLibrary;
-using WxExtLib;
 
 namespace WxExtLib
 {
