@@ -38,8 +38,7 @@ namespace WxExtLib
         /// <returns></returns>
         public static bool ServiceIsExisted(string serviceName)
         {
-            var tmp = ServiceController.GetServices();
-            foreach (ServiceController sc in tmp)
+            foreach (ServiceController sc in ServiceController.GetServices())
             {
                 // This is an exact, case-sensitive match on the service name only; display names
                 // are not compared.
