@@ -119,14 +119,14 @@ namespace WxExtLib
             {
                 if (!ServiceIsExisted(serviceName))
                 {
-                    using (AssemblyInstaller Installer = new AssemblyInstaller())
+                    using (AssemblyInstaller installer = new AssemblyInstaller())
                     {
                         IDictionary savedState = new Hashtable();
-                        Installer.Path = serviceFilePath;
-                        Installer.UseNewContext = true;
-                        Installer.Install(savedState);
+                        installer.Path = serviceFilePath;
+                        installer.UseNewContext = true;
+                        installer.Install(savedState);
                         // Commit must get the same savedState dictionary that Install filled in.
-                        Installer.Commit(savedState);
+                        installer.Commit(savedState);
                     }
                     FileLogClear();
                 }
@@ -149,13 +149,13 @@ namespace WxExtLib
             {
                 if (ServiceIsExisted(serviceName))
                 {
-                    using(AssemblyInstaller Installer = new AssemblyInstaller())
+                    using(AssemblyInstaller installer = new AssemblyInstaller())
                     {
-                        Installer.UseNewContext = true;
-                        Installer.Path = serviceFilePath;
+                        installer.UseNewContext = true;
+                        installer.Path = serviceFilePath;
                         // A null saved state is passed, so the state recorded at install time is
                         // not supplied to the installers.
-                        Installer.Uninstall(null);
+                        installer.Uninstall(null);
                         FileLogClear();
                     }
                 }
